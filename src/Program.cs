@@ -24,7 +24,7 @@ internal static class Program
     private const string SecretKey = "LAUNCH_TOKEN_SECRET_PLACEHOLDER";
 
     [STAThread]
-    private static void Main(string[] args)
+    internal static void Main(string[] args)
     {
         try
         {
@@ -98,7 +98,7 @@ internal static class Program
         }
     }
 
-    private static string GetTokenFromArgs(string[] args)
+    internal static string GetTokenFromArgs(string[] args)
     {
         foreach (string arg in args)
         {
@@ -111,7 +111,7 @@ internal static class Program
         return null;
     }
 
-    private static bool ValidateToken(string tokenArg, string tokenPath)
+    internal static bool ValidateToken(string tokenArg, string tokenPath)
     {
         // Se não existir token no AppData, nunca abre direto.
         if (!File.Exists(tokenPath))
